@@ -72,10 +72,9 @@ namespace Bytescout.SpreadsheetTools
 
         public OutputFormat OutputFormat
         {
-            // The key is spelled "OuputFormat" in both getter and setter; renaming it in one place
-            // only would lose stored values.
-            get { return Get<OutputFormat>("OuputFormat", OutputFormat.XLS); }
-            set { options["OuputFormat"] = value; }
+            // The key matches the setting name that a profile loads into options.
+            get { return Get<OutputFormat>("OutputFormat", OutputFormat.XLS); }
+            set { options["OutputFormat"] = value; }
         }
 
 

@@ -16,10 +16,4 @@ namespace Bytescout.SpreadsheetTools
         SkipAll,
         Abort, 
     }
-
-    /// <summary>
-    /// The handler sets action through ref to tell the converter how to handle an existing output
-    /// file.
-    /// </summary>
-    public delegate void FileExistsEventHandler(string processedFile, ref FileExistsAction action);
 }

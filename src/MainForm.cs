@@ -202,6 +202,7 @@ namespace Bytescout.SpreadsheetTools
 			// Next is re-evaluated on every idle pass, so the first page cannot move on while the
 			// file list is empty.
 			Application.Idle += Application_Idle;
+			SetActivePage(_pages[_currentPage]);
 		}
 
 		/// <summary>

@@ -99,7 +99,7 @@ namespace Bytescout.SpreadsheetTools
          {
             // Each call builds a new workbook object and replaces the previous one. The tabs,
             // including the designer's placeholder page, are cleared only after loading succeeds.
-            xls = new Spreadsheet();
+            xls = new Bytescout.Spreadsheet.Spreadsheet();
             xls.RegistrationName = "registration@vendor.example";
             xls.RegistrationKey = "REGISTRATION-KEY-PLACEHOLDER";
             // A load failure leaves the old tabs on screen. Any exception in this block is
