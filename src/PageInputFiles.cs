@@ -275,8 +275,13 @@ namespace Bytescout.SpreadsheetTools
 
 		private void lvFiles_ColumnWidthChanged(object sender, ColumnWidthChangedEventArgs e)
 		{
-			Program.Cfg.Column1Width = colFile.Width;
-			Program.Cfg.Column2Width = colFormat.Width;
+			if (e.ColumnIndex == 0)
+			{
+				Program.Cfg.Column1Width = colFile.Width;
+			} else
+			{
+				Program.Cfg.Column2Width = colFormat.Width;
+			}
 		}
 	}
 }

@@ -107,6 +107,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ExistingOutputIsRenamedOrAborted()
+		{
+			using (var files = new Files())
+			{
+				string book = files.Book();
+				files.Convert(OutputFormat.XLS, book);
+				files.Answer = FileExistsAction.Rename;
+				files.Convert(OutputFormat.XLS, book);
+				AssertBook(Path.Combine(files.Out, "Book(1).xls"));
+				files.Answer = FileExistsAction.Abort;
+				files.Convert(OutputFormat.XLS, book);
+				Assert.Equal("Interrupted by user...", files.Statuses.Last());
+				Assert.False(File.Exists(Path.Combine(files.Out, "Book(2).xls")));
+			}
+		}
+
+		[Fact]
 		public void OdsRepeatedCellsAreRead()
 		{
 			using (var files = new Files())

@@ -20,6 +20,7 @@ namespace Tests
 		public readonly string Dir = Path.Combine(Path.GetTempPath(), "st-tests-" + Guid.NewGuid().ToString("N"));
 		public readonly List<string> Statuses = new List<string>();
 		public readonly List<string> Errors = new List<string>();
+		public FileExistsAction Answer = FileExistsAction.Overwrite;
 
 		public Files()
 		{
@@ -85,6 +86,7 @@ namespace Tests
 			Program.OutputFormat = format;
 			Program.Progress += Progress;
 			Program.UserActionRequired += UserActionRequired;
+			Program.FileExists += FileExists;
 			try
 			{
 				Program.DoConvert();
@@ -93,6 +95,7 @@ namespace Tests
 			{
 				Program.Progress -= Progress;
 				Program.UserActionRequired -= UserActionRequired;
+				Program.FileExists -= FileExists;
 			}
 		}
 
@@ -104,6 +107,11 @@ namespace Tests
 		void UserActionRequired(string path, Exception e, ref bool cancel)
 		{
 			Errors.Add(path);
+		}
+
+		void FileExists(string path, ref FileExistsAction action)
+		{
+			action = Answer;
 		}
 
 		public void Dispose()
