@@ -213,31 +213,33 @@ namespace Bytescout.SpreadsheetTools
         /// </summary>
         public void Save()
         {
-            RegistryKey root = Registry.CurrentUser.CreateSubKey(strKey);
-            //Save all entries to registry
-            foreach (DictionaryEntry item in options)
+            using (RegistryKey root = Registry.CurrentUser.CreateSubKey(strKey))
             {
-                string strValue;
-                // A null option is stored as an empty string; reading it back as a non-string type
-                // then goes through ConvertFromString on "".
-                if (item.Value == null)
+                //Save all entries to registry
+                foreach (DictionaryEntry item in options)
                 {
-                    strValue = "";
+                    string strValue;
+                    // A null option is stored as an empty string; reading it back as a non-string type
+                    // then goes through ConvertFromString on "".
+                    if (item.Value == null)
+                    {
+                        strValue = "";
+                    }
+                    else if (item.Value is int[])
+                    {
+                        //Refelect don't think about arrays
+                        strValue = new IntegerArrayConverter().ConvertToString(item.Value);
+                    }
+                    else
+                    {
+                        System.ComponentModel.TypeConverter conv;
+                        conv = System.ComponentModel.TypeDescriptor.GetConverter(item.Value);
+                        strValue = conv.ConvertToString(item.Value);
+                    }
+                    root.SetValue((string)item.Key, strValue);
                 }
-                else if (item.Value is int[])
-                {
-                    //Refelect don't think about arrays
-                    strValue = new IntegerArrayConverter().ConvertToString(item.Value);
-                }
-                else
-                {
-                    System.ComponentModel.TypeConverter conv;
-                    conv = System.ComponentModel.TypeDescriptor.GetConverter(item.Value);
-                    strValue = conv.ConvertToString(item.Value);
-                }
-                root.SetValue((string)item.Key, strValue);
+                root.Flush();
             }
-            root.Flush();
         }
     }
 }

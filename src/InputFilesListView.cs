@@ -14,10 +14,12 @@ namespace Bytescout.SpreadsheetTools
 			{
 				using (Graphics g = Graphics.FromHwnd(m.HWnd))
 				{
-					var sf = new StringFormat();
-					sf.Alignment = StringAlignment.Center;
-					sf.LineAlignment = StringAlignment.Center;
-					g.DrawString("(no input files)", DefaultFont, SystemBrushes.ControlDark, ClientRectangle, sf);
+					using (var sf = new StringFormat())
+					{
+						sf.Alignment = StringAlignment.Center;
+						sf.LineAlignment = StringAlignment.Center;
+						g.DrawString("(no input files)", DefaultFont, SystemBrushes.ControlDark, ClientRectangle, sf);
+					}
 				}
 			}
 		}

@@ -350,10 +350,14 @@ namespace Bytescout.SpreadsheetTools
 
 		private void MainForm_SizeChanged(object sender, EventArgs e)
 		{
-			// Bounds are stored only when not maximized, so restoring later brings back the normal
-			// window size rather than the full screen.
-			Program.Cfg.IsMaximized = (WindowState == FormWindowState.Maximized);
-			if (WindowState != FormWindowState.Maximized)
+			// Bounds are stored only in the normal state, so restoring later brings back the normal
+			// window size rather than the full screen or the minimized position; minimizing keeps
+			// the maximized flag as it was.
+			if (WindowState != FormWindowState.Minimized)
+			{
+				Program.Cfg.IsMaximized = (WindowState == FormWindowState.Maximized);
+			}
+			if (WindowState == FormWindowState.Normal)
 			{
 				Program.Cfg.WindowPlacement = Bounds;
 			}
@@ -361,7 +365,7 @@ namespace Bytescout.SpreadsheetTools
 
 		private void MainForm_LocationChanged(object sender, EventArgs e)
 		{
-			if (WindowState != FormWindowState.Maximized)
+			if (WindowState == FormWindowState.Normal)
 			{
 				Program.Cfg.WindowPlacement = Bounds;
 			}

@@ -264,6 +264,7 @@ namespace Bytescout.SpreadsheetTools
 						Progress(progress, "Converting...", currentInputPath, ref cancel);
 						if (cancel)
 						{
+							spreadsheet.Close();
 							Progress(progress, "Interrupted by user...", currentInputPath, ref cancel);
 							return;
 						}
@@ -292,6 +293,8 @@ namespace Bytescout.SpreadsheetTools
 							convertSkipped = true;
 						}
 						
+						try
+						{
 							if (!convertSkipped)
 							{
 								// GetTempFileName creates an empty file on disk. It is removed
@@ -325,6 +328,11 @@ namespace Bytescout.SpreadsheetTools
 												csvInd++;
 											}
 										}
+										// With no filled sheet, the kept slot takes the first sheet.
+										if (csvInd == 0)
+										{
+											spreadsheet.Worksheets[0].SaveAsCSV(tempOutputDocPaths[0]);
+										}
 										break;
 									case OutputFormat.TXT:
 										int txtInd = 0;
@@ -340,6 +348,10 @@ namespace Bytescout.SpreadsheetTools
 												worksheet.SaveAsTXT(tempOutputDocPaths[txtInd]);
 												txtInd++;
 											}
+										}
+										if (txtInd == 0)
+										{
+											spreadsheet.Worksheets[0].SaveAsTXT(tempOutputDocPaths[0]);
 										}
 										break;
 									case OutputFormat.HTML:
@@ -376,8 +388,13 @@ namespace Bytescout.SpreadsheetTools
 										finally
 										{
 											// EndDocument runs even when adding a page throws, so
-											// the PDF document is always closed.
+											// the PDF document is always closed, and the HTML files
+											// of the pages not reached are removed.
 											doc.EndDocument();
+											foreach (string tempHTMLPath in tempHTMLPaths)
+											{
+												File.Delete(tempHTMLPath);
+											}
 										}
 										tempHTMLPaths = null;
 										break;
@@ -388,10 +405,6 @@ namespace Bytescout.SpreadsheetTools
 								File.Copy(curFile.path, tempOutputDocPaths[0], true);
 							}
 
-							spreadsheet.Close();
-
-						try
-						{
 							// Do output file path
 							try
 							{
@@ -513,6 +526,8 @@ namespace Bytescout.SpreadsheetTools
 						}
 						finally
 						{
+							spreadsheet.Close();
+
 							// Remove temporary files
 							foreach (string tempPath in tempOutputDocPaths)
 							{

@@ -127,9 +127,9 @@ namespace Bytescout.SpreadsheetTools
                {
                   dgvc.SortMode = DataGridViewColumnSortMode.NotSortable;
                }
-               // This loop assumes LastFormatedColumn is below the grid's column count. A
-               // formatted column past the used range would index outside dgv.Columns.
-               for(int c = 0; c <= workbook.Worksheets[i].Columns.LastFormatedColumn; c++ )
+               // The loop stops at the grid's last column, so a formatted column past the used
+               // range is skipped.
+               for(int c = 0; c <= workbook.Worksheets[i].Columns.LastFormatedColumn && c < dgv.ColumnCount; c++ )
                {
                   dgv.Columns[c].Width = (int) workbook.Worksheets[i].Columns[c].Width;
                   dgv.Columns[c].DefaultCellStyle.Font = workbook.Worksheets[i].Columns[c].Font;
@@ -195,7 +195,7 @@ namespace Bytescout.SpreadsheetTools
                // Row header width is sized to the first header only, so wide row numbers further
                // down may be clipped.
                dgv.RowHeadersWidthSizeMode = DataGridViewRowHeadersWidthSizeMode.AutoSizeToFirstHeader;
-               for(int c = 0; c <= workbook.Worksheets[i].Columns.LastFormatedColumn; c++ )
+               for(int c = 0; c < dgv.ColumnCount; c++ )
                {
                   dgv.Columns[c].HeaderText = GetColumnName(c);
                   dgv.Columns[c].HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;

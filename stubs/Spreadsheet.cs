@@ -125,18 +125,13 @@ namespace Bytescout.Spreadsheet
 
 	public class Columns
 	{
-		readonly Worksheet worksheet;
 		internal readonly List<Column> columns = new List<Column>();
 
-		internal Columns(Worksheet worksheet)
-		{
-			this.worksheet = worksheet;
-		}
-
-		public int LastFormatedColumn
-		{
-			get { return worksheet.UsedRangeColumnMax; }
-		}
+		/// <summary>
+		/// The last column that the file gives a width or a style, or -1; it may lie before or past
+		/// the last used column.
+		/// </summary>
+		public int LastFormatedColumn { get; internal set; } = -1;
 
 		public Column this[int column]
 		{
@@ -150,7 +145,7 @@ namespace Bytescout.Spreadsheet
 		{
 			Name = name;
 			Rows = new Rows();
-			Columns = new Columns(this);
+			Columns = new Columns();
 			UsedRangeRowMin = UsedRangeRowMax = UsedRangeColumnMax = -1;
 		}
 
@@ -287,13 +282,36 @@ namespace Bytescout.Spreadsheet
 					worksheet.Rows[r].Height = worksheet.Rows[r].cells.Where(cell => cell != null && cell.Font != null)
 						.Select(cell => cell.Font.Height + 4.0).Concat(new[] { row.HeightInPoints * 96.0 / 72 }).Max();
 				}
-				for (int c = 0; c <= worksheet.UsedRangeColumnMax; c++)
+				for (int c = 0; c <= ((book is HSSFWorkbook) ? NPOI.SS.SpreadsheetVersion.EXCEL97 : NPOI.SS.SpreadsheetVersion.EXCEL2007).LastColumnIndex; c++)
+				{
+					ICellStyle style = GetColumnStyle(sheet, c);
+					if (sheet.GetColumnWidth(c) != sheet.DefaultColumnWidth * 256 || (style != null && style.Index != 0))
+					{
+						worksheet.Columns.LastFormatedColumn = c;
+					}
+				}
+				for (int c = 0; c <= worksheet.Columns.LastFormatedColumn; c++)
 				{
 					var column = new Column { Width = sheet.GetColumnWidth(c) / 256.0 * 7 + 5 };
-					column.SetFormat(sheet.GetColumnStyle(c), book);
+					column.SetFormat(GetColumnStyle(sheet, c), book);
 					worksheet.Columns.columns.Add(column);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The column's style, or null; NPOI's own lookup throws for an .xlsx column with a width
+		/// and no style.
+		/// </summary>
+		static ICellStyle GetColumnStyle(ISheet sheet, int column)
+		{
+			var xssf = sheet as XSSFSheet;
+			if (xssf == null)
+			{
+				return sheet.GetColumnStyle(column);
+			}
+			var col = xssf.GetColumnHelper().GetColumn(column, false);
+			return (col != null && col.style.HasValue) ? xssf.Workbook.GetCellStyleAt((short)col.style.Value) : null;
 		}
 
 		static object GetValue(ICell cell, CellType type)

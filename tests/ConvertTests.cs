@@ -54,11 +54,13 @@ namespace Tests
 			{
 				string csv = files.Write("Data.csv", "a,\"b, \"\"c\"\"\"\r\n1,2\r\n");
 				Program.CSVCreateSubfolder = true;
-				files.Convert(OutputFormat.CSV, files.Book(), csv);
+				files.Convert(OutputFormat.CSV, files.Book(), csv, files.Write("Solo.txt", "solo\n"));
 				Assert.Equal("Item,Price\r\nApple,1.25\r\n", File.ReadAllText(Path.Combine(files.Out, "Book", "Book.csv")));
 				Assert.Equal("Pear,40\r\n", File.ReadAllText(Path.Combine(files.Out, "Book", "Book_Worksheet2.csv")));
 				Assert.False(File.Exists(Path.Combine(files.Out, "Book", "Book_Worksheet3.csv")));
 				Assert.Equal(File.ReadAllText(csv), File.ReadAllText(Path.Combine(files.Out, "Data.csv")));
+				// A sheet whose only cell is A1 counts as empty, yet still gives the one output file.
+				Assert.Equal("solo\r\n", File.ReadAllText(Path.Combine(files.Out, "Solo.csv")));
 			}
 		}
 
@@ -68,10 +70,11 @@ namespace Tests
 			using (var files = new Files())
 			{
 				Program.TXTCreateSubfolder = false;
-				files.Convert(OutputFormat.TXT, files.Book());
+				files.Convert(OutputFormat.TXT, files.Book(), files.Write("Solo.csv", "solo\n"));
 				Program.TXTCreateSubfolder = true;
 				Assert.Equal("Item\tPrice\r\nApple\t1.25\r\n", File.ReadAllText(Path.Combine(files.Out, "Book.txt")));
 				Assert.Equal("Pear\t40\r\n", File.ReadAllText(Path.Combine(files.Out, "Book_Worksheet2.txt")));
+				Assert.Equal("solo\r\n", File.ReadAllText(Path.Combine(files.Out, "Solo.txt")));
 			}
 		}
 

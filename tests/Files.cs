@@ -33,7 +33,8 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Book.xlsx: "Prices" and "Stock" are filled, "Empty" is not.
+		/// Book.xlsx: "Prices" and "Stock" are filled, "Empty" is not; "Prices" sets the width of
+		/// column E, past its data.
 		/// </summary>
 		public string Book()
 		{
@@ -45,6 +46,7 @@ namespace Tests
 			row = prices.CreateRow(1);
 			row.CreateCell(0).SetCellValue("Apple");
 			row.CreateCell(1).SetCellValue(1.25);
+			prices.SetColumnWidth(4, 30 * 256);
 			row = book.CreateSheet("Stock").CreateRow(0);
 			row.CreateCell(0).SetCellValue("Pear");
 			row.CreateCell(1).SetCellValue(40);

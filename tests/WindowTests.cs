@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Bytescout.SpreadsheetTools;
@@ -77,6 +78,21 @@ namespace Tests
 				form.ShowDialog();
 				Assert.Equal(FileExistsAction.Abort, form.Action);
 			}
+		}
+
+		[Fact]
+		public void MinimizingKeepsTheSavedPlacement()
+		{
+			Program.Cfg.IsMaximized = true;
+			Program.Cfg.WindowPlacement = new Rectangle(50, 60, 700, 500);
+			using (var form = new MainForm())
+			{
+				// Minimized, Windows moves the window off screen to these bounds.
+				form.WindowState = FormWindowState.Minimized;
+				form.Bounds = new Rectangle(-32000, -32000, 160, 28);
+			}
+			Assert.True(Program.Cfg.IsMaximized);
+			Assert.Equal(new Rectangle(50, 60, 700, 500), Program.Cfg.WindowPlacement);
 		}
 
 		[Fact]
