@@ -381,15 +381,13 @@ namespace Bytescout.SpreadsheetTools
 												{
 													doc.AddPage();
 												}
-
-												File.Delete(tempHTMLPaths[i]);
 											}
 										}
 										finally
 										{
 											// EndDocument runs even when adding a page throws, so
-											// the PDF document is always closed, and the HTML files
-											// of the pages not reached are removed.
+											// the PDF document is always closed, and every temporary
+											// HTML file is removed.
 											doc.EndDocument();
 											foreach (string tempHTMLPath in tempHTMLPaths)
 											{
