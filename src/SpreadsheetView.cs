@@ -152,17 +152,17 @@ namespace Bytescout.SpreadsheetTools
                // The r >= 0 test stops the loop when UsedRangeRowMin is negative.
                for(int r = workbook.Worksheets[i].UsedRangeRowMin; r >= 0 && r <= workbook.Worksheets[i].UsedRangeRowMax; r++ )
                {
-                  string [] bleh = new string[workbook.Worksheets[i].Rows[r].ColumnMax + 1];
+                  string [] values = new string[workbook.Worksheets[i].Rows[r].ColumnMax + 1];
                   for(int c = 0; c >= 0 && c <= workbook.Worksheets[i].Rows[r].ColumnMax; c++ )
                   {
                      if(workbook.Worksheets[i].Rows[r][c].Value != null)
-                        bleh[c] = workbook.Worksheets[i].Rows[r][c].Value.ToString();
+                        values[c] = workbook.Worksheets[i].Rows[r][c].Value.ToString();
                      else
-                        bleh[c] = "";
+                        values[c] = "";
                   }
                   // Adding the row here keeps Rows[r] in step with r, because every earlier index
                   // already holds a row.
-                  dgv.Rows.Add( bleh );
+                  dgv.Rows.Add( values );
                   dgv.Rows[r].Height = (int) workbook.Worksheets[i].Rows[r].Height;
                   dgv.Rows[r].DefaultCellStyle.Font = workbook.Worksheets[i].Rows[r].Font;
                   dgv.Rows[r].DefaultCellStyle.ForeColor = workbook.Worksheets[i].Rows[r].FontColor;
