@@ -134,11 +134,11 @@ namespace Bytescout.SpreadsheetTools
                   dgv.Columns[c].Width = (int) workbook.Worksheets[i].Columns[c].Width;
                   dgv.Columns[c].DefaultCellStyle.Font = workbook.Worksheets[i].Columns[c].Font;
                   dgv.Columns[c].DefaultCellStyle.ForeColor = workbook.Worksheets[i].Columns[c].FontColor;
-                  // A solid fill takes the pattern fore colour. Any other pattern except -4142
-                  // takes the back colour, and -4142 leaves the grid's default background.
-                  if( (int) workbook.Worksheets[i].Columns[c].FillPattern == (int) Constants.PatternStyle.Solid )
+                  // A solid fill takes the pattern fore colour. Any other pattern except None
+                  // takes the back colour, and None leaves the grid's default background.
+                  if( workbook.Worksheets[i].Columns[c].FillPattern == Constants.PatternStyle.Solid )
                      dgv.Columns[c].DefaultCellStyle.BackColor = workbook.Worksheets[i].Columns[c].FillPatternForeColor;
-                  else if( (int) workbook.Worksheets[i].Columns[c].FillPattern != -4142 )
+                  else if( workbook.Worksheets[i].Columns[c].FillPattern != Constants.PatternStyle.None )
                      dgv.Columns[c].DefaultCellStyle.BackColor = workbook.Worksheets[i].Columns[c].FillPatternBackColor;
                }
                // Blank rows are added for the rows above the first used row, so grid row r lines
@@ -166,9 +166,9 @@ namespace Bytescout.SpreadsheetTools
                   dgv.Rows[r].Height = (int) workbook.Worksheets[i].Rows[r].Height;
                   dgv.Rows[r].DefaultCellStyle.Font = workbook.Worksheets[i].Rows[r].Font;
                   dgv.Rows[r].DefaultCellStyle.ForeColor = workbook.Worksheets[i].Rows[r].FontColor;
-                  if( (int) workbook.Worksheets[i].Rows[r].FillPattern == (int) Constants.PatternStyle.Solid )
+                  if( workbook.Worksheets[i].Rows[r].FillPattern == Constants.PatternStyle.Solid )
                      dgv.Rows[r].DefaultCellStyle.BackColor = workbook.Worksheets[i].Rows[r].FillPatternForeColor;
-                  else if( (int) workbook.Worksheets[i].Rows[r].FillPattern != -4142 )
+                  else if( workbook.Worksheets[i].Rows[r].FillPattern != Constants.PatternStyle.None )
                      dgv.Rows[r].DefaultCellStyle.BackColor = workbook.Worksheets[i].Rows[r].FillPatternBackColor;
                   dgv.Rows[r].HeaderCell.Value = (r+1).ToString();
                   dgv.Rows[r].HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
@@ -184,9 +184,9 @@ namespace Bytescout.SpreadsheetTools
                            dgv[c,r].Value = workbook.Worksheets[i].Cell( r, c ).ValueAsExcelDisplays;
                            dgv[c,r].Style.Font = workbook.Worksheets[i].Cell( r, c ).Font;
                            dgv[c,r].Style.ForeColor = workbook.Worksheets[i].Cell( r, c ).FontColor;
-                           if( (int) workbook.Worksheets[i].Cell( r, c ).FillPattern == (int) Constants.PatternStyle.Solid )
+                           if( workbook.Worksheets[i].Cell( r, c ).FillPattern == Constants.PatternStyle.Solid )
                               dgv[c,r].Style.BackColor = workbook.Worksheets[i].Cell( r, c ).FillPatternForeColor;
-                           else if( (int) workbook.Worksheets[i].Cell( r, c ).FillPattern != -4142 )
+                           else if( workbook.Worksheets[i].Cell( r, c ).FillPattern != Constants.PatternStyle.None )
                               dgv[c,r].Style.BackColor = workbook.Worksheets[i].Cell( r, c ).FillPatternBackColor;
                         }
                      }                     
