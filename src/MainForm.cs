@@ -297,9 +297,7 @@ namespace Bytescout.SpreadsheetTools
 				}
 			} else if (_pages[_currentPage] == _pageFinish)
 			{
-				bool explore_output_folder = Program.Cfg.ExploreOutputFolder;
-				FinalActions final_action = Program.Cfg.FinalAction;
-				if (explore_output_folder)
+				if (Program.Cfg.ExploreOutputFolder)
 				{
 					var process = new System.Diagnostics.Process();
 					process.StartInfo.FileName = Program.OutputDirectory;
@@ -312,7 +310,7 @@ namespace Bytescout.SpreadsheetTools
 						MessageBox.Show(ex.Message, "Spreadsheet Tools");
 					}
 				}
-				if (final_action == FinalActions.StartAgain)
+				if (Program.Cfg.FinalAction == FinalActions.StartAgain)
 				{
 					_pageInputFiles.Reset();
 					_pageFinish.Reset();
