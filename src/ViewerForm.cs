@@ -74,8 +74,12 @@ namespace Bytescout.SpreadsheetTools
 
 		private void ViewerForm_SizeChanged(object sender, EventArgs e)
 		{
-			Program.Cfg.IsViewerMaximized = (WindowState == FormWindowState.Maximized);
-			if (WindowState != FormWindowState.Maximized)
+			// As in MainForm: minimizing keeps the maximized flag and the normal bounds.
+			if (WindowState != FormWindowState.Minimized)
+			{
+				Program.Cfg.IsViewerMaximized = (WindowState == FormWindowState.Maximized);
+			}
+			if (WindowState == FormWindowState.Normal)
 			{
 				Program.Cfg.ViewerPlacement = Bounds;
 			}
@@ -83,7 +87,7 @@ namespace Bytescout.SpreadsheetTools
 
 		private void ViewerForm_LocationChanged(object sender, EventArgs e)
 		{
-			if (WindowState != FormWindowState.Maximized)
+			if (WindowState == FormWindowState.Normal)
 			{
 				Program.Cfg.ViewerPlacement = Bounds;
 			}

@@ -93,6 +93,17 @@ namespace Tests
 			}
 			Assert.True(Program.Cfg.IsMaximized);
 			Assert.Equal(new Rectangle(50, 60, 700, 500), Program.Cfg.WindowPlacement);
+
+			Program.Cfg.IsViewerMaximized = true;
+			Program.Cfg.ViewerPlacement = new Rectangle(70, 80, 600, 400);
+			using (var files = new Files())
+			using (var viewer = new ViewerForm(files.Book()))
+			{
+				viewer.WindowState = FormWindowState.Minimized;
+				viewer.Bounds = new Rectangle(-32000, -32000, 160, 28);
+			}
+			Assert.True(Program.Cfg.IsViewerMaximized);
+			Assert.Equal(new Rectangle(70, 80, 600, 400), Program.Cfg.ViewerPlacement);
 		}
 
 		[Fact]
